@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -85,6 +87,32 @@ namespace AudioStreamingTest
                 Assert.Equal(new Vector3(3, 4, 5), block.position);
                 block.Update(new GameTime(), 10);
                 Assert.False(block.active);
+            });
+        }
+        [Fact]
+        public void Model_BuildsAClosedBoxOfOutwardFacingTriangles()
+        {
+            Run(block =>
+            {
+                Func<string, object> field = name => typeof(Block).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(block);
+                VertexPositionNormalColor[] verts = (VertexPositionNormalColor[])field("vertList");
+                short[] faces = (short[])field("faceList");
+                Assert.Equal(12, (int)field("numFaces"));
+                HashSet<Tuple<Vector3, Vector3>> edges = new HashSet<Tuple<Vector3, Vector3>>();
+                for (int f = 0; f < 12; f++)
+                {
+                    Vector3[] p = new Vector3[3];
+                    for (int k = 0; k < 3; k++)
+                        p[k] = verts[faces[f * 3 + k]].position;
+                    Vector3 normal = verts[faces[f * 3]].normal;
+                    Assert.True(Vector3.Dot(normal, p[0] + p[1] + p[2]) > 0, "outward normal");
+                    // Clockwise seen from outside: XNA's front face.
+                    Assert.True(Vector3.Dot(Vector3.Cross(p[1] - p[0], p[2] - p[0]), normal) < 0, "winding");
+                    for (int k = 0; k < 3; k++)
+                        Assert.True(edges.Add(Tuple.Create(p[k], p[(k + 1) % 3])), "edge used twice one way");
+                }
+                foreach (Tuple<Vector3, Vector3> edge in edges)
+                    Assert.Contains(Tuple.Create(edge.Item2, edge.Item1), edges);
             });
         }
     }
