@@ -89,6 +89,7 @@ namespace AudioStreamingTest
                 Assert.False(block.active);
             });
         }
+
         [Fact]
         public void Model_BuildsAClosedBoxOfOutwardFacingTriangles()
         {
