@@ -109,8 +109,8 @@ namespace AudioStreamingTest
             float cx = ay * bz - az * by;
             float cy = az * bx - ax * bz;
             float cz = ax * by - ay * bx;
-            float invcube = 1.0f / (float)Math.Sqrt((cx * cx) + (cy * cy) + (cz * cz));
-            cx = cx * invcube; cy = cy * invcube; cz = cz * invcube;
+            float invLength = 1.0f / (float)Math.Sqrt((cx * cx) + (cy * cy) + (cz * cz));
+            cx = cx * invLength; cy = cy * invLength; cz = cz * invLength;
             float mmx = mx / num_points;
             float mmy = my / num_points;
             float mmz = mz / num_points;
@@ -156,8 +156,8 @@ namespace AudioStreamingTest
             float cx = ay * bz - az * by;
             float cy = az * bx - ax * bz;
             float cz = ax * by - ay * bx;
-            float invcube = 1.0f / (float)Math.Sqrt((cx * cx) + (cy * cy) + (cz * cz));
-            cx = cx * invcube; cy = cy * invcube; cz = cz * invcube;
+            float invLength = 1.0f / (float)Math.Sqrt((cx * cx) + (cy * cy) + (cz * cz));
+            cx = cx * invLength; cy = cy * invLength; cz = cz * invLength;
             float mmx = mx / num_points;
             float mmy = my / num_points;
             float mmz = mz / num_points;
