@@ -223,7 +223,7 @@ namespace AudioStreamingTest
             model_begin();
             model_scaling(1.0, 1.0, 1.0);
             model_color(255, 255, 255);
-            add_block((-1), (-1), (-1), 1, 1, 1);
+            add_block(-1, -1, -1, 1, 1, 1);
             model_end();
         }
 
